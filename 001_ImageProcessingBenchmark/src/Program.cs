@@ -20,12 +20,9 @@ namespace ImageProcessing_Benchmark
 				ProcessStartInfo info = new ProcessStartInfo();
 				info.Arguments = "--input flocon.bmp --output flocon_o.bmp";
 				info.FileName = "S04_Projet.exe";
-				Process.Start(info);
-				// Polls by process name rather than waiting on the started process, so any other
-				// running S04_Projet instance also keeps this loop waiting. Each timing includes
-				// process startup and up to 20 ms of polling delay.
-				while (Process.GetProcessesByName("S04_Projet").Length != 0)
-					Thread.Sleep(20);
+				// Waits for the started process itself, so each timing includes its startup and
+				// its whole run.
+				Process.Start(info).WaitForExit();
 
 				stopwatch.Stop();
 				strBench += stopwatch.ElapsedMilliseconds + ";";
@@ -41,9 +38,7 @@ namespace ImageProcessing_Benchmark
 				ProcessStartInfo info = new ProcessStartInfo();
 				info.Arguments = "--input flocon.bmp --filter --output flocon_o.bmp";
 				info.FileName = "S04_Projet.exe";
-				Process.Start(info);
-				while (Process.GetProcessesByName("S04_Projet").Length != 0)
-					Thread.Sleep(20);
+				Process.Start(info).WaitForExit();
 				stopwatch.Stop();
 				strBench += stopwatch.ElapsedMilliseconds + ";";
 			}
@@ -56,9 +51,7 @@ namespace ImageProcessing_Benchmark
 				ProcessStartInfo info = new ProcessStartInfo();
 				info.Arguments = "--input flocon.bmp --filter --multithreading --output flocon_o.bmp";
 				info.FileName = "S04_Projet.exe";
-				Process.Start(info);
-				while (Process.GetProcessesByName("S04_Projet").Length != 0)
-					Thread.Sleep(20);
+				Process.Start(info).WaitForExit();
 				stopwatch.Stop();
 				strBench += stopwatch.ElapsedMilliseconds + ";";
 			}

@@ -240,6 +240,7 @@ namespace S04_Projet
 
                 timer.Restart();
                 img.Save(path);
+                outputImage = img;
             }
             else
             {
@@ -250,7 +251,7 @@ namespace S04_Projet
             elapsedTime = timer.ElapsedMilliseconds;
 
             lastOperationMessage = string.Format("Opération {0}, effectuée avec succès en {1}ms", ope, elapsedTime);
-            // Save leaves outputImage null, so file info is emptied and null is returned.
+            // Save hands back the saved image, so its file info stays shown.
             fileInfos = outputImage != null ? outputImage.ToString() : "" ;
             return outputImage;
         }

@@ -130,7 +130,7 @@ namespace S04_Projet
 
             // Bytes between the written header fields and offset stay zero.
             MixArrays(file, ascii.GetBytes(opt.format), 0);
-            MixArrays(file, IntToEndian(opt.fileSize), 2);
+            MixArrays(file, IntToEndian(fileSize), 2);
             MixArrays(file, IntToEndian(opt.offset), 10);
             MixArrays(file, IntToEndian(opt.fileInfoHeaderSize), 14);
             MixArrays(file, IntToEndian(opt.width), 18);
@@ -138,9 +138,7 @@ namespace S04_Projet
             MixArrays(file, IntToEndian(1), 26);
             MixArrays(file, IntToEndian(opt.bitsPerPixel), 28);
             MixArrays(file, IntToEndian(opt.compressionMethod), 30);
-            // Image size is taken as fileSize minus offset, so it relies on opt.fileSize being
-            // consistent.
-            MixArrays(file, IntToEndian(opt.fileSize - opt.offset), 34);
+            MixArrays(file, IntToEndian(fileSize - opt.offset), 34);
             MixArrays(file, IntToEndian(opt.horizontalRes), 38);
             MixArrays(file, IntToEndian(opt.VerticalRes), 42);
             MixArrays(file, IntToEndian(opt.nbColor), 46);
@@ -168,6 +166,7 @@ namespace S04_Projet
             // Width and height swap; each source pixel (x, y) goes to column y, row newHeight-1-x.
             opt.width = this.opt.height;
             opt.height = this.opt.width;
+            UpdateSizes(opt);
 
             Pixel[,] Pixels = new Pixel[opt.width, opt.height];
             // Loop count equals the source pixel count, so indexing by the source width stays in
@@ -205,6 +204,7 @@ namespace S04_Projet
 
             opt.height = this.opt.width;
             opt.width = this.opt.height;
+            UpdateSizes(opt);
 
             Pixel[,] Pixels = new Pixel[opt.width, opt.height];
             for (int j = 0; j < opt.width * opt.height; j++)
@@ -225,29 +225,38 @@ namespace S04_Projet
 
             opt.width *= coeff;
             opt.height *= coeff;
+            UpdateSizes(opt);
 
-            Pixel[,] Pixels = new Pixel[this.opt.width * 2, this.opt.height * 2];
+            Pixel[,] Pixels = new Pixel[opt.width, opt.height];
 
             for (int j = 0; j < opt.width * opt.height; j++)
             {
-                int x = j % opt.width;
-                int y = j % opt.height;
+                // Source pixel of the coeff x coeff block, and the place inside the block from 0
+                // to 1; e.g. coeff 2 gives 0 then 0.5.
+                int x = (j % opt.width) / coeff;
+                int y = (j / opt.width) / coeff;
+                double dx = (double)((j % opt.width) % coeff) / coeff;
+                double dy = (double)((j / opt.width) % coeff) / coeff;
+
+                // A neighbour past the last column or row stands as the pixel itself.
+                int x1 = Math.Min(x + 1, this.opt.width - 1);
+                int y1 = Math.Min(y + 1, this.opt.height - 1);
 
                 byte[] color = this.Pixels[x, y].getRGB();
+                byte[] colorX = this.Pixels[x1, y].getRGB();
+                byte[] colorY = this.Pixels[x, y1].getRGB();
+                byte[] colorXY = this.Pixels[x1, y1].getRGB();
 
-                byte[] colorX = new byte[3];
-                if (x + 1 < opt.width) { colorX = this.Pixels[x + 1, y].getRGB(); }
+                // Bilinear blend: each colour weighs by how close the new pixel is to it.
+                int[] newRGB = new int[3];
+                for(int k = 0; k < 3; k++)
+                    newRGB[k] = (int)Math.Round(color[k] * (1 - dx) * (1 - dy) + colorX[k] * dx * (1 - dy)
+                        + colorY[k] * (1 - dx) * dy + colorXY[k] * dx * dy);
 
-                byte[] colorY = new byte[3];
-                if (y + 1 < opt.height) { colorY = this.Pixels[x, y + 1].getRGB(); }
-
-                byte[] colorXY = new byte[3];
-                if (y + 1 < opt.height && x + 1 < opt.width) { colorXY = this.Pixels[x + 1, y + 1].getRGB(); }
+                Pixels[j % opt.width, j / opt.width] = new Pixel(newRGB);
             }
 
-
-
-            return null;
+            return new MyImage(opt, Pixels);
         }
 
         public MyImage Shrink(int coeff)
@@ -259,10 +268,7 @@ namespace S04_Projet
             opt.width /= coeff;
             opt.height /= coeff;
 
-            // Padding and sizes are recomputed because the width changed.
-            opt.padding = opt.width % 4;
-            opt.imgSize = opt.width * opt.height * 3 + opt.padding * opt.height;
-            opt.fileSize = opt.imgSize + opt.fileInfoHeaderSize;
+            UpdateSizes(opt);
 
             Pixel[,] Pixels = new Pixel[opt.width, opt.height];
             for (int j = 0; j < opt.width * opt.height; j++)
@@ -311,6 +317,16 @@ namespace S04_Projet
             }
 
             return new MyImage(opt, Pixels);
+        }
+
+        /// <summary>
+        /// Recomputes row padding and sizes after the width or height changed.
+        /// </summary>
+        private static void UpdateSizes(Options opt)
+        {
+            opt.padding = opt.width % 4;
+            opt.imgSize = opt.width * opt.height * 3 + opt.padding * opt.height;
+            opt.fileSize = opt.imgSize + opt.offset;
         }
 
         /// <summary>

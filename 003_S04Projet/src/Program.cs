@@ -6,7 +6,7 @@ namespace S04_Projet
     /// Console entry point and ad hoc test routines; the two flags below are read by MyImage to
     /// choose between single-threaded and MultiThreadedTask paths.
     /// </summary>
-    class Program
+    public class Program
     {
         /// <summary>
         /// Toggled at run time by the menu; only convolution filtering checks it.
@@ -17,17 +17,40 @@ namespace S04_Projet
         /// </summary>
         public static bool MULTITHREADING_LOAD = false;
 
-        static void Main()
+        /// <summary>
+        /// Despite the name this kernel is 5x5; its weights sum to 59, which is why it is applied
+        /// with 1.0 / 59.0 as the factor.
+        /// </summary>
+        public static short[,] blur7x7 =
         {
+            {1, 2, 1, 2, 1 },
+            {2, 3, 4, 3, 2 },
+            {1, 4, 7, 4, 1 },
+            {2, 3, 4, 3, 2 },
+            {1, 2, 1, 2, 1 }
+        };
+
+        static void Main(string[] args)
+        {
+            // Started with arguments, as by the benchmark: --input PATH --output PATH, plus
+            // --filter and --multithreading when wanted; it runs once with no menu and no prompt.
+            if (args.Length != 0)
+            {
+                MULTITHREADING = Array.IndexOf(args, "--multithreading") != -1;
+                MyImage image = new MyImage(args[Array.IndexOf(args, "--input") + 1]);
+                if (Array.IndexOf(args, "--filter") != -1) image = image.ApplyConvFilter(blur7x7, 1.0 / 59.0);
+                image.Save(args[Array.IndexOf(args, "--output") + 1]);
+                return;
+            }
+
             // LoadImage keeps prompting until a non-empty file is read, so inputImage is never
             // built from zero bytes here.
             MyImage inputImage = Display.LoadImage();
             while (true)
             {
                 Display.Operation operation = Display.AskForOperation();
-                // The result is not fed back into inputImage, so each menu operation starts again
-                // from the loaded image.
-                MyImage outputImage = Display.PerformOperation(operation, inputImage);
+                // Each menu operation works on the result of the previous one.
+                inputImage = Display.PerformOperation(operation, inputImage);
             }
 
         }
@@ -56,20 +79,8 @@ namespace S04_Projet
                 {1, 1, 1 }
             };
 
-            // Despite the name this kernel is 5x5; its weights sum to 37, which is why the call
-            // below passes 1.0 / 37.0 as the factor.
-            short[,] blur7x7 =
-            {
-                {1, 2, 1, 2, 1 },
-                {2, 3, 4, 3, 2 },
-                {1, 4, 7, 4, 1 },
-                {2, 3, 4, 3, 2 },
-                {1, 2, 1, 2, 1 }
-            };
-
-
-            // Factor 1/37 normalises the blur so a flat region keeps its brightness.
-            outputImage = inputImage.ApplyConvFilter(blur7x7, 1.0 / 37.0);
+            // Factor 1/59 normalises the blur so a flat region keeps its brightness.
+            outputImage = inputImage.ApplyConvFilter(blur7x7, 1.0 / 59.0);
 
             outputImage.Save("output.bmp");
 
