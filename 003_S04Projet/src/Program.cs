@@ -9,7 +9,8 @@ namespace S04_Projet
     public class Program
     {
         /// <summary>
-        /// Toggled at run time by the menu; only convolution filtering checks it.
+        /// Toggled at run time by the menu, or set by --multithreading; only convolution
+        /// filtering checks it.
         /// </summary>
         public static bool MULTITHREADING = true;
         /// <summary>
