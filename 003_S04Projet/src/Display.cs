@@ -252,7 +252,7 @@ namespace S04_Projet
 
             lastOperationMessage = string.Format("Opération {0}, effectuée avec succès en {1}ms", ope, elapsedTime);
             // Save hands back the saved image, so its file info stays shown.
-            fileInfos = outputImage != null ? outputImage.ToString() : "" ;
+            fileInfos = outputImage.ToString();
             return outputImage;
         }
 
