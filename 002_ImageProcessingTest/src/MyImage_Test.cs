@@ -82,8 +82,12 @@ namespace ImageProcessing_Test
         [TestMethod()]
         public void MyImage_ToGrayScale()
         {
-            AssertSaved(Bmp(5, 3, (x, y) => Color(x, y).getGrayScale(3)), new MyImage(Bmp(5, 3, Color)).ToGrayScale(3, MyImage.GrayFilterType.LINEAR));
-            AssertSaved(Bmp(5, 3, (x, y) => Color(x, y).getGrayScaleLuminosity(3)), new MyImage(Bmp(5, 3, Color)).ToGrayScale(3, MyImage.GrayFilterType.LUMINOSITY));
+            // The header's color count (byte 46) is the number of shades.
+            byte[] linear = Bmp(5, 3, (x, y) => Color(x, y).getGrayScale(3));
+            byte[] luminosity = Bmp(5, 3, (x, y) => Color(x, y).getGrayScaleLuminosity(3));
+            linear[46] = luminosity[46] = 3;
+            AssertSaved(linear, new MyImage(Bmp(5, 3, Color)).ToGrayScale(3, MyImage.GrayFilterType.LINEAR));
+            AssertSaved(luminosity, new MyImage(Bmp(5, 3, Color)).ToGrayScale(3, MyImage.GrayFilterType.LUMINOSITY));
         }
 
         [TestMethod()]
@@ -116,9 +120,17 @@ namespace ImageProcessing_Test
         }
 
         [TestMethod()]
-        public void MyImage_ApplyConvFilter_Errors()
+        public void MyImage_ApplyConvFilter()
         {
             MyImage image = new MyImage(Bmp(5, 3, Color));
+
+            // A white image stays white under a 5x5 Gaussian whose weights sum to 273, on both paths.
+            short[,] gaussian = { { 1, 4, 7, 4, 1 }, { 4, 16, 26, 16, 4 }, { 7, 26, 41, 26, 7 }, { 4, 16, 26, 16, 4 }, { 1, 4, 7, 4, 1 } };
+            foreach (bool multithreading in new bool[] { false, true })
+            {
+                Program.MULTITHREADING = multithreading;
+                AssertSaved(Bmp(5, 3, (x, y) => new Pixel(255)), new MyImage(Bmp(5, 3, (x, y) => new Pixel(255))).ApplyConvFilter(gaussian, 1.0 / 273.0));
+            }
 
             Assert.AreEqual("Matrice non carrée", Assert.ThrowsExactly<Exception>(() => image.ApplyConvFilter(new short[3, 5], 1)).Message);
             Assert.AreEqual("Matrice de taille paire", Assert.ThrowsExactly<Exception>(() => image.ApplyConvFilter(new short[4, 4], 1)).Message);

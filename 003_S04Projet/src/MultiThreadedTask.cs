@@ -195,19 +195,17 @@ namespace S04_Projet
 
         public static byte ConvolutionalResult(byte[,] matrix, short[,] conv, int size, double factor)
         {
-            short result = 0;
+            int result = 0;
 
             for (int x = 0; x < size; x++)
             {
                 for (int y = 0; y < size; y++)
                 {
-                    // Each product is cast to short and summed in a short, so large kernels or
-                    // weights can wrap around before the factor is applied.
-                    result += (short)(matrix[x, y] * conv[x, y]);
+                    result += matrix[x, y] * conv[x, y];
                 }
             }
             // The factor scales the sum, then the result is clamped to 0-255 below.
-            result = (short)Math.Round(result * factor);
+            result = (int)Math.Round(result * factor);
 
             if (result > 255)
                 return (byte)255;

@@ -27,11 +27,10 @@ namespace S04_Projet
             catch (Exception e)
             {
                 Console.WriteLine("Une erreur est survenue : " + e.Message);
+                throw;
             }
             finally
             {
-                // A failed read leaves file empty, so the image is left without pixels instead of
-                // throwing.
                 if (file.Length != 0)
                 {
                     FromFileToImage();
@@ -64,8 +63,8 @@ namespace S04_Projet
             opt.offset = EndianToInt(file, 10);
             opt.fileInfoHeaderSize = EndianToInt(file, 14);
             opt.width = EndianToInt(file, 18);
-            // Each row is width*3 bytes; padding rounds that up to a multiple of 4, and width*3
-            // mod 4 equals width mod 4. E.g. width 5 gives 15 bytes plus 1.
+            // Each row is width*3 bytes; padding rounds that up to a multiple of 4, which takes
+            // width mod 4 bytes. E.g. width 5 gives 15 bytes plus 1.
             opt.padding = opt.width % 4;
             opt.height = EndianToInt(file, 22);
             opt.colorPlanesNb = EndianToInt(file, 26);
@@ -300,8 +299,7 @@ namespace S04_Projet
         public MyImage ToGrayScale(byte scale, GrayFilterType type)
         {
             Options opt = this.opt.Copy();
-            // This writes nbColor into the source image's options, not into the copy returned.
-            this.opt.nbColor = scale;
+            opt.nbColor = scale;
 
             Pixel[,] Pixels = new Pixel[this.opt.width, this.opt.height];
             for(int j = 0; j < this.opt.width * this.opt.height; j++)
@@ -422,16 +420,16 @@ namespace S04_Projet
         /// </summary>
         public static byte ConvolutionalResult(byte[,] matrix, short[,] conv, int size, double factor)
         {
-            short result = 0;
+            int result = 0;
 
             for(int x = 0; x < size; x++)
             {
                 for (int y = 0; y < size; y++)
                 {
-                    result += (short)(matrix[x, y] * conv[x, y]);
+                    result += matrix[x, y] * conv[x, y];
                 }
             }
-            result = (short)Math.Round(result * factor);
+            result = (int)Math.Round(result * factor);
 
             if (result > 255)
                 return (byte)255;
