@@ -31,7 +31,7 @@ namespace ImageProcessing_Test
             string folder = MyImage_Test.TempFolder();
             byte[] file = MyImage_Test.Bmp(7, 6, (x, y) => new Pixel((byte)(x * y * 6), (byte)(x * 30), (byte)(250 - y * 40)));
             File.WriteAllBytes(Path.Combine(folder, "in.bmp"), file);
-            new MyImage(file).ApplyConvFilter(Program.blur7x7, 1.0 / 59.0).Save(Path.Combine(folder, "filtered.bmp"));
+            new MyImage(file).ApplyConvFilter(Program.blur5x5, 1.0 / 59.0).Save(Path.Combine(folder, "filtered.bmp"));
             byte[] filtered = File.ReadAllBytes(Path.Combine(folder, "filtered.bmp"));
 
             Run(folder, "S04_Projet.exe", "--input in.bmp --output out.bmp");
@@ -55,7 +55,7 @@ namespace ImageProcessing_Test
             Run(folder, "ImageProcessing_Benchmark.exe", "");
 
             // The last run has saved the blurred flocon.bmp.
-            new MyImage(Path.Combine(folder, "flocon.bmp")).ApplyConvFilter(Program.blur7x7, 1.0 / 59.0).Save(Path.Combine(folder, "filtered.bmp"));
+            new MyImage(Path.Combine(folder, "flocon.bmp")).ApplyConvFilter(Program.blur5x5, 1.0 / 59.0).Save(Path.Combine(folder, "filtered.bmp"));
             CollectionAssert.AreEqual(File.ReadAllBytes(Path.Combine(folder, "filtered.bmp")), File.ReadAllBytes(Path.Combine(folder, "flocon_o.bmp")));
 
             // Three lines of fifty times; a run that is not waited for takes 0 ms.

@@ -119,7 +119,7 @@ namespace S04_Projet
 
             ConsoleKeyInfo key;
 
-            bool enterPressed = false;
+            bool keepReading = false;
             do
             {
                 key = Console.ReadKey();
@@ -143,11 +143,10 @@ namespace S04_Projet
 
                 Console.SetCursorPosition(0, 9 + menuItem);
                 Console.Write(">>");
-                // Despite the name, true means keep reading keys; the loop ends on Enter or
-                // Escape.
-                enterPressed = key.Key != ConsoleKey.Escape && key.Key != ConsoleKey.Enter;
+                // The loop ends on Enter or Escape.
+                keepReading = key.Key != ConsoleKey.Escape && key.Key != ConsoleKey.Enter;
 
-            } while (enterPressed);
+            } while (keepReading);
 
             if (key.Key == ConsoleKey.Escape) Environment.Exit(0);
 

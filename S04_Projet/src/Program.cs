@@ -19,10 +19,9 @@ namespace S04_Projet
         public static bool MULTITHREADING_LOAD = false;
 
         /// <summary>
-        /// Despite the name this kernel is 5x5; its weights sum to 59, which is why it is applied
-        /// with 1.0 / 59.0 as the factor.
+        /// Its weights sum to 59, which is why it is applied with 1.0 / 59.0 as the factor.
         /// </summary>
-        public static short[,] blur7x7 =
+        public static short[,] blur5x5 =
         {
             {1, 2, 1, 2, 1 },
             {2, 3, 4, 3, 2 },
@@ -39,7 +38,7 @@ namespace S04_Projet
             {
                 MULTITHREADING = Array.IndexOf(args, "--multithreading") != -1;
                 MyImage image = new MyImage(args[Array.IndexOf(args, "--input") + 1]);
-                if (Array.IndexOf(args, "--filter") != -1) image = image.ApplyConvFilter(blur7x7, 1.0 / 59.0);
+                if (Array.IndexOf(args, "--filter") != -1) image = image.ApplyConvFilter(blur5x5, 1.0 / 59.0);
                 image.Save(args[Array.IndexOf(args, "--output") + 1]);
                 return;
             }
@@ -81,7 +80,7 @@ namespace S04_Projet
             };
 
             // Factor 1/59 normalises the blur so a flat region keeps its brightness.
-            outputImage = inputImage.ApplyConvFilter(blur7x7, 1.0 / 59.0);
+            outputImage = inputImage.ApplyConvFilter(blur5x5, 1.0 / 59.0);
 
             outputImage.Save("output.bmp");
 
