@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading;
 
 namespace S04_Projet
@@ -106,10 +105,7 @@ namespace S04_Projet
         {
             NewPixels = new Pixel[opt.width, opt.height];
 
-            int nbPixel = opt.width * opt.height;
-
             nbProcessors = Environment.ProcessorCount;
-            int a = nbPixel / nbProcessors; //Nombre de pixels a traiter par processeurs
 
             Thread[] threads = new Thread[nbProcessors];
 
@@ -208,9 +204,9 @@ namespace S04_Projet
             result = (int)Math.Round(result * factor);
 
             if (result > 255)
-                return (byte)255;
+                return 255;
             else if (result < 0)
-                return (byte)0;
+                return 0;
             else
                 return (byte)result;
         }

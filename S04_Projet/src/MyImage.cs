@@ -289,7 +289,7 @@ namespace S04_Projet
 
                 }
 
-                for(int k = 0; k < 3; k++) newRGB[k] = (byte)(newRGB[k] / (coeff*coeff));
+                for(int k = 0; k < 3; k++) newRGB[k] = newRGB[k] / (coeff*coeff);
                 Pixels[x, y] = new Pixel(newRGB);
             }
 
@@ -432,9 +432,9 @@ namespace S04_Projet
             result = (int)Math.Round(result * factor);
 
             if (result > 255)
-                return (byte)255;
+                return 255;
             else if (result < 0)
-                return (byte)0;
+                return 0;
             else
                 return (byte)result;
         }
